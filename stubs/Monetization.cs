@@ -1,4 +1,4 @@
-// Stand-in for the store, the ad networks and the Kidoz ad SDK: no payment or ad service is reached.
+// Stand-in for the store, the ad networks and the Kidoz SDK: no payment or ad service is reached.
 using System;
 using System.Collections.Generic;
 using Norvelix.Generic;

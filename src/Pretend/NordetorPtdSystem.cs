@@ -193,7 +193,8 @@ namespace Dravatia.Pretend
 			}
 			set
 			{
-				m_sfxManager.Volume = value ? 1.0f : 0.0f;
+				m_sfxManager.Volume = m_ptdPersister.SoundVolume = value ? 1.0f : 0.0f;
+				m_persisters.SaveAll();
 			}
 		}
 
