@@ -36,11 +36,6 @@ namespace UnityEngine
 			transform = AddComponent<RectTransform>();
 		}
 
-		public GameObject gameObject
-		{
-			get { return this; }
-		}
-
 		public void SetActive(bool value)
 		{
 			activeSelf = value;

@@ -37,7 +37,7 @@ namespace Dravatia.Pretend
 			{
 				for(int i = 0; i < m_storeBtns.Length; i++)
 				{
-					m_storeBtns[i].gameObject.SetActive(false);
+					m_storeBtns[i].SetActive(false);
 				}
 			}
 		}
