@@ -99,7 +99,7 @@ namespace Dravatia.IceCream
 		Dictionary<string, Sprite> m_spriteCollections = new Dictionary<string, Sprite>();
 		Stack<Image> m_pools = new Stack<Image>();
 		List<Image> m_stacking = new List<Image>();
-		Norvelix.UI.CGestureHandler m_gestureHandler;
+		CGestureHandler m_gestureHandler;
 		CStacker m_stacker;
 
 		void StackNew(Sprite sprite)
