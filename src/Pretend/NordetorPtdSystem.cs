@@ -100,14 +100,11 @@ namespace Dravatia.Pretend
 				if (NeedPurchase())
 				{
 					InitLockedScenes(m_lockedScenes);
-					
-					AdSystem adSystem = gameEngine.GetSystem<AdSystem>();
-					AdInterstitialManager adInteManager = adSystem.GetManager<AdInterstitialManager>();
 
 					// Ad networks are added only once, however often this system starts.
-					if (!adInteManager.HasInitialized)
+					if (!m_interstitialManager.HasInitialized)
 					{
-						adInteManager.Init(m_interstitialInterval);
+						m_interstitialManager.Init(m_interstitialInterval);
 						
 						if (m_kidozData.m_shouldLoad)
 						{
@@ -118,22 +115,22 @@ namespace Dravatia.Pretend
 							{
 								KidozSDK.Kidoz.loadBanner(true, KidozSDK.Kidoz.BANNER_POSITION.TOP);
 							};
-							adInteManager.Add(new KidozInterstitial(m_kidozData.m_showOrder));
+							m_interstitialManager.Add(new KidozInterstitial(m_kidozData.m_showOrder));
 						}
 
 						if (m_interstitialAdmob.m_shouldLoad)
-							adInteManager.Add(new AdMobInterstitial(m_interstitialAdmob));
+							m_interstitialManager.Add(new AdMobInterstitial(m_interstitialAdmob));
 
 						if (m_interstitialFacebook.m_shouldLoad)
 						{
-							adInteManager.Add(new FBAdsInterstitial(m_interstitialFacebook, adInteManager));
+							m_interstitialManager.Add(new FBAdsInterstitial(m_interstitialFacebook, m_interstitialManager));
 						}
 
 						if (m_interstitialAppLovin.m_shouldLoad)
-							adInteManager.Add(new AppLovinInterstitial(m_interstitialAppLovin));
+							m_interstitialManager.Add(new AppLovinInterstitial(m_interstitialAppLovin));
 
 						if (m_unityData.m_shouldLoad)
-							adInteManager.Add(new UnityAdInterstitial(m_unityData));
+							m_interstitialManager.Add(new UnityAdInterstitial(m_unityData));
 					}
 				}
 			}
